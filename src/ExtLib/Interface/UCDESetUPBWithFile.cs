@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Microsoft.Samples.Printing.PrinterExtension;
+using Microsoft.Samples.Printing.PrinterExtension.Types;
+using System.Printing;
+using System.Xml;
+using Microsoft.Win32;
+using System.Collections.Generic;
+using IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.FFlag.Features;
+using IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.FFlag.Def;
+using System.Collections;
+
+namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
+{
+  internal class UCDESetUPBWithFile : IUCDEFunction
+  {
+    SimpleLogger _Log = SimpleLogger.GetLogger("PSDr_Win32Exe");
+
+    public async Task Run(InterfaceArgument argument)
+    {
+      var propertiesArgument = argument as PropertiesArgument;
+      var InArg = propertiesArgument.InDataArg;
+      var OutArg = propertiesArgument.OutResultArg;
+      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+
+      try
+      {
+        var xml = XDocument.Parse(InArg.XmlDocument.ToString());
+        string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
+        string current_queueName = _this.Queue.Name;
+
+        if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
+        {
+          _Log.WriteLog($"[HPSUPD-Win32Exe.exe][SetUPBWithFile] Queue name is different - input={param_queueName}, current={current_queueName}");
+          throw new Exception("Queue name is different!");
+        }
+
+        foreach (var p in xml.Element("PARAM").Element("PROPERTIES").Elements().ToList())
+        {
+          string key = p.Attribute("name").Value;
+          string path = p.Value;
+
+          string value = File.ReadAllText(path);
+
+          _Log.WriteLog($"[HPSUPD-Win32Exe.exe][SetUPBWithFile] name = {key}, path = {path}, value length = {value.Length}");
+
+          _this.UserProperties.SetString(key, value);
+        }
+
+        var SetUPBWithFileResult = new XElement("RESULT");
+        SetUPBWithFileResult.Add(new XElement("RETURN", "SUCCESS"));
+
+        AggregationModel.SetString(OutArg.Name, SetUPBWithFileResult.ToString());
+      }
+      catch (Exception ex)
+      {
+        _Log.WriteLog("[HPSUPD-Win32Exe.exe] An error occurred in SetUPBWithFile : " + ex.Message);
+
+        var error = new XElement("RESULT");
+        error.Add(new XElement("RETURN", "FAIL"));
+        string hr = "0x" + ex.HResult.ToString("X");
+        error.Add(new XElement("CODE", hr));
+        error.Add(new XElement("MESSAGE", ex.Message));
+
+        AggregationModel.SetString(OutArg.Name, error.ToString());
+      }
+    }
+  }
+}

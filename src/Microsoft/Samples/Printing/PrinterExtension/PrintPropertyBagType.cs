@@ -1,0 +1,4 @@
+namespace Microsoft.Samples.Printing.PrinterExtension
+{
+  internal enum PrintPropertyBagType { QueueProperties, DriverProperties, UserProperties };
+}
