@@ -95,7 +95,7 @@ namespace Microsoft.Samples.Printing.PrinterExtension
   {
     public PrinterExtensionContext(string queueName)
     {
-      PrinterStore.Queue(queueName);
+      PrinterStore.Queue(queueName); // throws when the store lacks the queue
       Queue = new PrinterQueue(queueName);
       UserProperties = new PrinterPropertyBag(queueName, PrintPropertyBagType.UserProperties);
       DriverProperties = new PrinterPropertyBag(queueName, PrintPropertyBagType.DriverProperties);
