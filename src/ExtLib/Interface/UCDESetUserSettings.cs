@@ -22,42 +22,43 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
       try
       {
-        LocalPrintServer ps = new LocalPrintServer();
-        PrintQueue pq = ps.GetPrintQueue(_this.Queue.Name);
-
-        PrintTicket source = pq.UserPrintTicket;
-        var sourceStream = source.GetXmlStream();
-
-        XmlDocument sourceXML = new XmlDocument();
-
-        var xml = XDocument.Parse(InArg.XmlDocument.ToString());
-
-        string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
-
-        if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
+        using (LocalPrintServer ps = new LocalPrintServer())
+        using (PrintQueue pq = ps.GetPrintQueue(_this.Queue.Name))
         {
-          _Log.WriteLog($"[HPSUPD-Win32Exe.exe][SetUserSettings] Queue name is different - input={param_queueName}, current={current_queueName}");
-          throw new Exception("Queue name is different!");
+          PrintTicket source = pq.UserPrintTicket;
+          var sourceStream = source.GetXmlStream();
+
+          XmlDocument sourceXML = new XmlDocument();
+
+          var xml = XDocument.Parse(InArg.XmlDocument.ToString());
+
+          string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
+          string current_queueName = _this.Queue.Name;
+
+          if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
+          {
+            _Log.WriteLog($"[HPSUPD-Win32Exe.exe][SetUserSettings] Queue name is different - input={param_queueName}, current={current_queueName}");
+            throw new Exception("Queue name is different!");
+          }
+
+          string ptXml = File.ReadAllText(xml.Element("PARAM").Element("PT").Value.ToString());
+
+          sourceXML.LoadXml(ptXml);
+          MemoryStream xmlStream = new MemoryStream();
+          sourceXML.Save(xmlStream);
+          xmlStream.Flush();
+          xmlStream.Position = 0;
+
+          PrintTicket targetPT = new PrintTicket(xmlStream);
+
+          ValidationResult result = pq.MergeAndValidatePrintTicket(source, targetPT);
+          string conflictText = "NoConflict";
+          if (result.ConflictStatus == ConflictStatus.ConflictResolved) conflictText = "ConflictResolved";
+          _Log.WriteLog("MergeAndValidatePrintTicket result, ConflictStatus: " + conflictText);
+          pq.UserPrintTicket = result.ValidatedPrintTicket;
+
+          pq.Commit();
         }
-
-        string ptXml = File.ReadAllText(xml.Element("PARAM").Element("PT").Value.ToString());
-
-        sourceXML.LoadXml(ptXml);
-        MemoryStream xmlStream = new MemoryStream();
-        sourceXML.Save(xmlStream);
-        xmlStream.Flush();
-        xmlStream.Position = 0;
-
-        PrintTicket targetPT = new PrintTicket(xmlStream);
-
-        ValidationResult result = pq.MergeAndValidatePrintTicket(source, targetPT);
-        string conflictText = "NoConflict";
-        if (result.ConflictStatus == ConflictStatus.ConflictResolved) conflictText = "ConflictResolved";
-        _Log.WriteLog("MergeAndValidatePrintTicket result, ConflictStatus: " + conflictText);
-        pq.UserPrintTicket = result.ValidatedPrintTicket;
-
-        pq.Commit();
 
         var SetUserSettingsResult = new XElement("RESULT");
         SetUserSettingsResult.Add(new XElement("RETURN", "SUCCESS"));
