@@ -26,20 +26,20 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
 
       try
       {
         var xml = XDocument.Parse(InArg.XmlDocument.ToString());
         string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
+        string current_queueName = context.Queue.Name;
 
         if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
         {
           throw new Exception("Queue name is different!");
         }
-        STACK_INFO stack = FFFunctions.getDriverStack(_this);
-        string driverVersion = FFFunctions.getDriverVersion(_this);
+        STACK_INFO stack = FFFunctions.getDriverStack(context);
+        string driverVersion = FFFunctions.getDriverVersion(context);
 
         FeatureFlag ff = new FeatureFlag(PROJECT_INFO.SMART_DRIVER, stack);
         var result = await ff.GetAllFeatures();
@@ -110,8 +110,8 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
     private void UpdateData(PropertiesArgument propertiesArgument, FlagInfo item, FlagData data, string driverVersion)
     {
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
-      var queueProperties = _this.Queue.GetProperties() as PrinterPropertyBag;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var queueProperties = context.Queue.GetProperties() as PrinterPropertyBag;
 
       bool isRunnable = false;
 
@@ -141,7 +141,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
           switch (data.category)
           {
             case CATEGORY.UPB:
-              _this.UserProperties.SetString(data.key, data.value);
+              context.UserProperties.SetString(data.key, data.value);
               break;
             case CATEGORY.QPB:
               queueProperties.SetString(data.key, data.value);

@@ -18,8 +18,8 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
-      var printerProperties = _this.Queue.GetProperties() as PrinterPropertyBag;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var printerProperties = context.Queue.GetProperties() as PrinterPropertyBag;
 
       try
       {
@@ -27,7 +27,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
         var properties = xml.Element("PARAM").Element("PROPERTIES").Elements().ToList();
 
         string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
+        string current_queueName = context.Queue.Name;
 
         XElement GetQPBResult = new XElement("RESULT");
         GetQPBResult.Add(new XElement("RETURN", "SUCCESS"));

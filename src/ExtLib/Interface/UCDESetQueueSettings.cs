@@ -20,13 +20,13 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
 
       try
       {
         var xml = XDocument.Parse(InArg.XmlDocument.ToString());
         string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
+        string current_queueName = context.Queue.Name;
 
         if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
         {
@@ -37,7 +37,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
         List<XElement> _properties = xml.Element("PARAM").Element("PROPERTIES").Elements().ToList();
         
         using (var ps = new PrintServer())
-        using (var printQueue = new PrintQueue(ps, _this.Queue.Name, PrintSystemDesiredAccess.AdministratePrinter))
+        using (var printQueue = new PrintQueue(ps, context.Queue.Name, PrintSystemDesiredAccess.AdministratePrinter))
         {
           foreach (var p in _properties)
           {

@@ -16,13 +16,13 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
 
       try
       {
         var xml = XDocument.Parse(InArg.XmlDocument.ToString());
         string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
+        string current_queueName = context.Queue.Name;
 
         if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
         {
@@ -37,7 +37,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
           _Log.WriteLog($"[HPSUPD-Win32Exe.exe] [SetUPB] - name : {name}, value : {value}, valueLength : {value?.Length}");
 
-          _this.UserProperties.SetString(name, value);
+          context.UserProperties.SetString(name, value);
         }
 
         var SetUPBResult = new XElement("RESULT");

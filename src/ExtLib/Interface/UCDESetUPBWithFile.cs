@@ -24,13 +24,13 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
 
       try
       {
         var xml = XDocument.Parse(InArg.XmlDocument.ToString());
         string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-        string current_queueName = _this.Queue.Name;
+        string current_queueName = context.Queue.Name;
 
         if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
         {
@@ -47,7 +47,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
           _Log.WriteLog($"[HPSUPD-Win32Exe.exe][SetUPBWithFile] name = {key}, path = {path}, value length = {value.Length}");
 
-          _this.UserProperties.SetString(key, value);
+          context.UserProperties.SetString(key, value);
         }
 
         var SetUPBWithFileResult = new XElement("RESULT");

@@ -18,12 +18,12 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var propertiesArgument = argument as PropertiesArgument;
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
-      var _this = propertiesArgument.ExtensionContext as PrinterExtensionContext;
+      var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
 
       try
       {
         using (LocalPrintServer ps = new LocalPrintServer())
-        using (PrintQueue pq = ps.GetPrintQueue(_this.Queue.Name))
+        using (PrintQueue pq = ps.GetPrintQueue(context.Queue.Name))
         {
           PrintTicket source = pq.UserPrintTicket;
           var sourceStream = source.GetXmlStream();
@@ -33,7 +33,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
           var xml = XDocument.Parse(InArg.XmlDocument.ToString());
 
           string param_queueName = xml.Element("PARAM")?.Element("QUEUE")?.Value;
-          string current_queueName = _this.Queue.Name;
+          string current_queueName = context.Queue.Name;
 
           if (!string.IsNullOrEmpty(param_queueName) && !string.Equals(param_queueName, current_queueName))
           {
