@@ -94,14 +94,6 @@ namespace System.Printing
     }
 
     public PrintTicket(Stream xmlStream) : this(XElement.Load(xmlStream)) { }
-
-    public MemoryStream GetXmlStream()
-    {
-      var stream = new MemoryStream();
-      Xml.Save(stream);
-      stream.Position = 0;
-      return stream;
-    }
   }
 
   public class ValidationResult

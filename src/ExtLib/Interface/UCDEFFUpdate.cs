@@ -157,9 +157,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
     bool isChangedData(string data, string cachedData)
     {
-      bool isResult = !JToken.DeepEquals(JObject.Parse(data), JObject.Parse(cachedData));
-
-      return isResult;
+      return !JToken.DeepEquals(JObject.Parse(data), JObject.Parse(cachedData));
     }
   }
 }

@@ -52,8 +52,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
             if (!string.IsNullOrEmpty(value))
             {
-              var temp = new XElement("PROPERTY", new XAttribute("name", key), value);
-              resultProperties.Add(temp);
+              resultProperties.Add(new XElement("PROPERTY", new XAttribute("name", key), value));
             }
           }
           catch (Exception ex)

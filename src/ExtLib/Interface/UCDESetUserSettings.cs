@@ -26,7 +26,6 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
         using (PrintQueue pq = ps.GetPrintQueue(context.Queue.Name))
         {
           PrintTicket source = pq.UserPrintTicket;
-          var sourceStream = source.GetXmlStream();
 
           XmlDocument sourceXML = new XmlDocument();
 
@@ -41,7 +40,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
             throw new Exception("Queue name is different!");
           }
 
-          string ptXml = File.ReadAllText(xml.Element("PARAM").Element("PT").Value.ToString());
+          string ptXml = File.ReadAllText(xml.Element("PARAM").Element("PT").Value);
 
           sourceXML.LoadXml(ptXml);
           MemoryStream xmlStream = new MemoryStream();
