@@ -34,12 +34,12 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
           throw new Exception("Queue name is different!");
         }
 
-        List<XElement> _properties = xml.Element("PARAM").Element("PROPERTIES").Elements().ToList();
+        List<XElement> properties = xml.Element("PARAM").Element("PROPERTIES").Elements().ToList();
         
         using (var ps = new PrintServer())
         using (var printQueue = new PrintQueue(ps, context.Queue.Name, PrintSystemDesiredAccess.AdministratePrinter))
         {
-          foreach (var p in _properties)
+          foreach (var p in properties)
           {
             string name = p.Attribute("name").Value;
             string value = p.Value;

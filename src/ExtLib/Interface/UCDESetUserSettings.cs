@@ -27,7 +27,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
         {
           PrintTicket source = pq.UserPrintTicket;
 
-          XmlDocument sourceXML = new XmlDocument();
+          XmlDocument targetXML = new XmlDocument();
 
           var xml = XDocument.Parse(InArg.XmlDocument.ToString());
 
@@ -42,9 +42,9 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
 
           string ptXml = File.ReadAllText(xml.Element("PARAM").Element("PT").Value);
 
-          sourceXML.LoadXml(ptXml);
+          targetXML.LoadXml(ptXml);
           MemoryStream xmlStream = new MemoryStream();
-          sourceXML.Save(xmlStream);
+          targetXML.Save(xmlStream);
           xmlStream.Flush();
           xmlStream.Position = 0;
 
