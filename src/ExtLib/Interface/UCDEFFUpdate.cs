@@ -111,7 +111,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
     private void UpdateData(PropertiesArgument propertiesArgument, FlagInfo item, FlagData data, string driverVersion)
     {
       var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
-      var queueProperties = context.Queue.GetProperties() as PrinterPropertyBag;
+      var queueProperties = context.Queue.GetProperties();
 
       bool isRunnable = false;
 

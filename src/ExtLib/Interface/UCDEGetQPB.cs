@@ -19,7 +19,7 @@ namespace IXVEVO.SmartApp.UCDE.Win32.Exe.ExtLib.Interface
       var InArg = propertiesArgument.InDataArg;
       var OutArg = propertiesArgument.OutResultArg;
       var context = propertiesArgument.ExtensionContext as PrinterExtensionContext;
-      var printerProperties = context.Queue.GetProperties() as PrinterPropertyBag;
+      var printerProperties = context.Queue.GetProperties();
 
       try
       {
